@@ -1,0 +1,13 @@
+namespace MELRATOR.ViewModels
+{
+    /// <summary>
+    /// Has no state of its own; everything comes from BaseViewModel.
+    /// </summary>
+    public class MainViewModel:BaseViewModel
+    {
+        public MainViewModel()
+        {
+
+        }
+    }
+}

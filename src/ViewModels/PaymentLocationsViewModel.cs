@@ -1,0 +1,131 @@
+using MELRATOR.Models;
+using MELRATOR.Services;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+
+namespace MELRATOR.ViewModels
+{
+    public class PaymentLocationsViewModel : BaseViewModel
+    {
+        ObservableCollection<PlaceDetail> _paymentLocations;
+
+        public PaymentLocationsViewModel() : this(null) { }
+
+        public PaymentLocationsViewModel(IWebApi api) : base(api)
+        {
+            Title = Resources.PaymentLocationsPageTitle;
+            UserLocation = Constants.DEFAULT_LOCATION;
+        }
+
+        public ObservableCollection<PlaceDetail> PaymentLocations
+        {
+            // An unset list reads as an empty collection so the bound view never sees null.
+            get => _paymentLocations ?? new ObservableCollection<PlaceDetail>();
+            set => SetProperty(ref _paymentLocations, value);
+        }
+
+
+        public Location UserLocation { get; set; }
+
+        public bool UsingDefaultLocation { get; set; }
+
+        public int Radius { get; set; }
+
+        public async Task<bool> Load()
+        {
+            try
+            {
+                UsingDefaultLocation = false;
+                IsBusy = true;
+                // Used for the nearby search unless geocoding finds a placemark.
+                string zipCode = Constants.DEFAULT_ZIP_CODE;
+
+                var radiusFromApi = await api.GetPaymentLocationsRadiusAsync();
+                // Like the timer, this 30 is never used: a failed parse leaves Radius at its
+                // previous value.
+                var radius = 30;
+
+                if (Int32.TryParse(radiusFromApi.Value, out radius))
+                {
+                    Radius = radius;
+                }
+
+                Location userLocation = null;
+                bool hasUserLocation = false;
+
+                
+                // Location or geocoding failures switch to a default ZIP, a 50-mile radius and a
+                // fixed point, marked by UsingDefaultLocation.
+                try
+                {
+                    UserLocation = await Geolocation.GetLocationAsync();
+                    if (UserLocation != null)
+                    {
+                        var placemark = (await Geocoding.GetPlacemarksAsync(UserLocation))?.FirstOrDefault();
+                        if (placemark != null)
+                        {
+                            // Distances are measured from the geocoded placemark rather than the
+                            // raw GPS fix.
+                            userLocation = new Location(placemark.Location);
+                            zipCode = placemark.PostalCode;
+                            hasUserLocation = true;
+                        }
+                    }
+                }
+                catch(Exception)
+                {
+                    zipCode = Constants.DEFAULT_ZIP_CODE;
+                    Radius = 50;
+                    userLocation = new Location(35.1175, -89.971107);
+                    UsingDefaultLocation = true;
+                }
+
+                var offices = (await api.GetOfficeLocationsAsync());
+                // Radius must be set before this call, since the fallback above may change it.
+                var newLocations = await api.GetNearbyPaymentLocationsAsync(zipCode, Radius);
+
+                // Offices are added as payment locations with a distance from userLocation.
+                foreach (OfficeDetail officeDetail in offices)
+                {
+                    var officeLocation = new Location((double)officeDetail.Latitude, (double)officeDetail.Longitude);
+                    newLocations.Add(new PlaceDetail
+                    {
+                        Address = officeDetail.Address,
+                        Distance = Location.CalculateDistance(userLocation, officeLocation, DistanceUnits.Miles).ToString(),
+                        Latitude = officeDetail.Latitude,
+                        Longitude = officeDetail.Longitude,
+                        Name = officeDetail.Name
+                    });
+                }
+
+                // Distance is a string, so the sort is text order: "10.2" comes before "9.5".
+                // Without a user location the list is sorted by NameFeeWorkAround.
+                PaymentLocations = hasUserLocation ? new ObservableCollection<PlaceDetail>(newLocations.OrderBy(place => place.Distance)) : new ObservableCollection<PlaceDetail>(newLocations.OrderBy(place => place.NameFeeWorkAround));
+
+
+                IsLoaded = true;
+                return true;
+            }
+            catch (TaskCanceledException)
+            {
+                System.Console.Error.WriteLine("API call to get nearby payment locations timed out.");
+                return false;
+            }
+            catch (Exception e)
+            {
+                System.Console.Error.WriteLine("Failed to get nearby payment locations: " + e.Message);
+                return false;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+
+        }
+
+
+    }
+}

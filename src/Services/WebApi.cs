@@ -47,7 +47,7 @@ namespace MELRATOR.Services
             {
                 string requestBody = GenerateEncryption("contacts");
                 return await SendPostRequest<IList<Contact>>(
-                    "https://mobile-services.example/mobile/account_lookup/get_mobile_info.php",
+                    Constants.MOBILE_SERVICES_URL,
                     requestBody,
                     JSON_CONTENT_TYPE,
                     FORM_CONTENT_TYPE
@@ -148,7 +148,7 @@ namespace MELRATOR.Services
             try
             {
                 info = await SendPostRequest<AlertInfo[]>(
-                    "https://mobile-services.example/mobile/account_lookup/get_mobile_info.php",
+                    Constants.MOBILE_SERVICES_URL,
                     GenerateEncryption("messages"),
                     JSON_CONTENT_TYPE,
                     FORM_CONTENT_TYPE
@@ -161,7 +161,7 @@ namespace MELRATOR.Services
         public async Task<IList<string>> GetImagesAsync()
         {
             return await SendPostRequest<IList<string>>(
-                "https://mobile-services.example/mobile/account_lookup/get_mobile_info.php",
+                Constants.MOBILE_SERVICES_URL,
                 GenerateEncryption("images"),
                 JSON_CONTENT_TYPE,
                 FORM_CONTENT_TYPE
@@ -179,7 +179,7 @@ namespace MELRATOR.Services
             {
                 string requestBody = GenerateEncryption("constant", constantName);
                 mobileConstant = await SendPostRequest<MobileConstants>(
-                    "https://mobile-services.example/mobile/account_lookup/get_mobile_info.php",
+                    Constants.MOBILE_SERVICES_URL,
                     requestBody,
                     JSON_CONTENT_TYPE,
                     FORM_CONTENT_TYPE

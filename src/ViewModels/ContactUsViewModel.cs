@@ -26,6 +26,7 @@ namespace MELRATOR.ViewModels
         {
             Title = Resources.ContactUsPageTitle;
             UserLocation = Constants.DEFAULT_LOCATION;
+            SelectedSegment = 0;
         }
 
         public Location UserLocation { get; set; }

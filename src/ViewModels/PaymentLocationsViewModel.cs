@@ -2,6 +2,7 @@ using MELRATOR.Models;
 using MELRATOR.Services;
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -101,9 +102,9 @@ namespace MELRATOR.ViewModels
                     });
                 }
 
-                // Distance is a string, so the sort is text order: "10.2" comes before "9.5".
-                // Without a user location the list is sorted by NameFeeWorkAround.
-                PaymentLocations = hasUserLocation ? new ObservableCollection<PlaceDetail>(newLocations.OrderBy(place => place.Distance)) : new ObservableCollection<PlaceDetail>(newLocations.OrderBy(place => place.NameFeeWorkAround));
+                // Distance is text, so it is sorted by the number it holds, places without one
+                // last. Without a user location the list is sorted by NameFeeWorkAround.
+                PaymentLocations = hasUserLocation ? new ObservableCollection<PlaceDetail>(newLocations.OrderBy(place => double.TryParse(place.Distance, NumberStyles.Float, CultureInfo.InvariantCulture, out var miles) ? miles : double.MaxValue)) : new ObservableCollection<PlaceDetail>(newLocations.OrderBy(place => place.NameFeeWorkAround));
 
 
                 IsLoaded = true;

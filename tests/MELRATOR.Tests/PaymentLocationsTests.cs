@@ -1,0 +1,58 @@
+using System.Globalization;
+using System.Linq;
+using MELRATOR.ViewModels;
+using MELRATOR.Views;
+using Xamarin.Essentials;
+using Xunit;
+
+namespace MELRATOR.Tests
+{
+    public class PaymentLocationsTests : DeviceTest
+    {
+        [Fact]
+        public void WithALocationPlacesAndOfficesComeNearestFirst()
+        {
+            DeviceState.Location = new Location(35.1495, -90.049);
+            DeviceState.PostalCode = "38103";
+            var phone = StartApp();
+
+            var screen = Type(phone, "ok", "tab 4");
+            var viewModel = (PaymentLocationsViewModel)phone.VisiblePage.BindingContext;
+            var places = viewModel.PaymentLocations;
+            Assert.False(viewModel.UsingDefaultLocation);
+            Assert.Contains(places, place => place.Name == "East Community Office");
+            var miles = places.TakeWhile(place => place.Distance != null).Select(place => double.Parse(place.Distance, CultureInfo.InvariantCulture)).ToList();
+            Assert.Equal(miles.OrderBy(m => m), miles);
+            Assert.Contains(miles, m => m >= 10);
+            Assert.All(places.Skip(miles.Count), place => Assert.Null(place.Distance));
+
+            // The map page's count and its pins, one for each place with coordinates.
+            Assert.Contains(string.Format(Resources.PaymentLocationsPageQuantityLabelText, places.Count), screen);
+            Assert.Equal(places.Count(place => place.HasValidLocation()), screen.Split('\n').Count(line => line.Contains("pin:")));
+            Assert.True(places.Count(place => place.HasValidLocation()) < places.Count);
+
+            // The list page: a place without coordinates gets the alert, not the maps app.
+            screen = Type(phone, "tap 1");
+            Assert.IsType<PaymentLocationsPage>(phone.VisiblePage);
+            Type(phone, "tap " + places.Count);
+            Assert.Equal(Resources.PaymentLocationMissingGeoCoords, phone.Dialogs.Single().Message);
+            Type(phone, "ok", "tap 2", "ok");
+            Assert.Contains(Log, line => line.StartsWith("opened: maps: " + places[1].Name));
+        }
+
+        [Fact]
+        public void WithoutALocationTheDefaultOneIsUsedAndTheListGoesByName()
+        {
+            var phone = StartApp();
+
+            Type(phone, "ok", "tab 4");
+            var viewModel = (PaymentLocationsViewModel)phone.VisiblePage.BindingContext;
+
+            Assert.True(viewModel.UsingDefaultLocation);
+            Assert.Equal(Resources.TurnOnLocationServicesTitle, phone.Dialogs.Single().Title);
+            var names = viewModel.PaymentLocations.Select(place => place.NameFeeWorkAround).ToList();
+            Assert.Equal(names.OrderBy(name => name), names);
+            Assert.NotEmpty(names);
+        }
+    }
+}

@@ -41,7 +41,7 @@ app.MapPost("/mobile/account_lookup/get_mobile_info.php", async (HttpContext con
             var name = (string)body["constant_name"];
             var value = name switch
             {
-                "OUTAGE_TIMER" => "5",
+                "OUTAGE_TIMER" => "2",
                 "GET_PAYMENT_LOCATIONS_DEFAULT_RADIUS" => "50",
                 "GET_OUTAGES_ENDPOINT" => root + "/OutageMobileXML.php",
                 "GET_PAYMENT_LOCATIONS_ENDPOINT" => root + "/PaymentAgentLocator/Lookup/JSON/FindLocations",

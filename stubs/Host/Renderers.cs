@@ -155,7 +155,7 @@ namespace MELRATOR.Host
                     Line(indent, "box " + box.BackgroundColor.ToHex());
                     return;
                 case WebView webView:
-                    Line(indent, "web: " + Address(webView));
+                    Line(indent, "web: " + (Address(webView) ?? "(blank)"));
                     return;
                 case ListView list:
                     DrawList(list, indent);

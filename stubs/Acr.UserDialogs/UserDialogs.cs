@@ -17,7 +17,7 @@ namespace Acr.UserDialogs
         public string CancelText { get; set; } = "Cancel";
     }
 
-    public interface IProgressDialog : IDisposable
+    public interface IProgressDialog
     {
         bool IsShowing { get; }
         void Show();

@@ -224,8 +224,6 @@ namespace MELRATOR.Host
                 IsShowing = false;
                 _phone.HideLoading();
             }
-
-            public void Dispose() => Hide();
         }
 
         public Task<bool> ConfirmAsync(ConfirmConfig config, CancellationToken? cancelToken = null)

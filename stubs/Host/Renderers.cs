@@ -252,7 +252,6 @@ namespace MELRATOR.Host
         {
             foreach (var section in table.Root)
             {
-                if (!string.IsNullOrEmpty(section.Title)) Line(indent, section.Title);
                 foreach (var cell in section)
                 {
                     var texts = cell is ViewCell viewCell ? Texts(viewCell.View).Select(l => l.Text) : Enumerable.Empty<string>();

@@ -63,7 +63,7 @@ namespace PanCardView
 
 namespace PanCardView.Enums
 {
-    public enum UserInteractionStatus { Started, Running, Ending, Ended }
+    public enum UserInteractionStatus { Started, Ended }
 }
 
 namespace PanCardView.EventArgs

@@ -20,9 +20,9 @@ namespace Plugin.Permissions
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum Permission { Unknown, Location, LocationAlways, LocationWhenInUse }
+    public enum Permission { LocationWhenInUse }
 
-    public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
+    public enum PermissionStatus { Denied, Granted }
 
     public interface IPermissions
     {

@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 
 namespace Xamarin.Forms.Maps
 {
-    public enum MapType { Street, Satellite, Hybrid }
+    public enum MapType { Street }
 
     public struct Position
     {
@@ -26,7 +26,6 @@ namespace Xamarin.Forms.Maps
         public Distance(double meters) => Meters = meters;
 
         public double Meters { get; }
-        public double Miles => Meters / MetersPerMile;
 
         public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
     }
@@ -56,7 +55,6 @@ namespace Xamarin.Forms.Maps
 
     public class PinClickedEventArgs : EventArgs
     {
-        public bool HideInfoWindow { get; set; }
     }
 
     public class Pin : Element
@@ -86,11 +84,9 @@ namespace Xamarin.Forms.Maps
         public event EventHandler<PinClickedEventArgs> MarkerClicked;
 
         /// <summary>The platform calls this when the user taps the pin's marker.</summary>
-        public bool SendMarkerClick()
+        public void SendMarkerClick()
         {
-            var args = new PinClickedEventArgs();
-            MarkerClicked?.Invoke(this, args);
-            return args.HideInfoWindow;
+            MarkerClicked?.Invoke(this, new PinClickedEventArgs());
         }
     }
 

@@ -147,6 +147,8 @@ namespace MELRATOR.Views
                 var latMin = viewModel.UserLocation?.Latitude ?? double.MinValue;
                 var lonMin = viewModel.UserLocation?.Longitude ?? double.MinValue;
 
+                // The page reloads on every appearance, so the previous load's pins go first.
+                mapView.Pins.Clear();
                 foreach (var paymentLocation in viewModel.PaymentLocations)
                 {
                     if (paymentLocation.HasValidLocation())

@@ -27,9 +27,10 @@ namespace MELRATOR.Tests
             Assert.All(places.Skip(miles.Count), place => Assert.Null(place.Distance));
 
             // The map page's count and its pins, one for each place with coordinates.
+            var pinned = places.Count(place => place.HasValidLocation());
             Assert.Contains(string.Format(Resources.PaymentLocationsPageQuantityLabelText, places.Count), screen);
-            Assert.Equal(places.Count(place => place.HasValidLocation()), screen.Split('\n').Count(line => line.Contains("pin:")));
-            Assert.True(places.Count(place => place.HasValidLocation()) < places.Count);
+            Assert.Equal(pinned, screen.Split('\n').Count(line => line.Contains("pin:")));
+            Assert.True(pinned < places.Count);
 
             // The list page: a place without coordinates gets the alert, not the maps app.
             screen = Type(phone, "tap 1");
@@ -38,6 +39,11 @@ namespace MELRATOR.Tests
             Assert.Equal(Resources.PaymentLocationMissingGeoCoords, phone.Dialogs.Single().Message);
             Type(phone, "ok", "tap 2", "ok");
             Assert.Contains(Log, line => line.StartsWith("opened: maps: " + places[1].Name));
+
+            // Back on the map, which reloads: still one pin per place, not the previous load's too.
+            screen = Type(phone, "back");
+            Assert.IsType<PaymentLocationsMapPage>(phone.VisiblePage);
+            Assert.Equal(pinned, screen.Split('\n').Count(line => line.Contains("pin:")));
         }
 
         [Fact]

@@ -57,6 +57,8 @@ namespace MELRATOR.Tests
                 },
             };
 
+            // The view model takes the app's registered WebApi, so the app runs first.
+            StartApp();
             var details = new OutageMapSectionDetailViewModel(section);
 
             Assert.Equal(12, details.CustomersAffectedCount);

@@ -18,9 +18,9 @@ namespace MELRATOR.Models
             this.Items.Add(new OutageDetailItem { Key = Resources.OutageDetailImpactText, Value = outage.Impact });
             this.Items.Add(new OutageDetailItem { Key = Resources.OutageDetailStatusText, Value = outage.Status });
             this.Items.Add(new OutageDetailItem { Key = Resources.OutageDetailReportedText, Value = outage.Timestamp });
-            // A null ETOR throws here; whitespace-only values like "  " fall back to the default
-            // text.
-            this.Items.Add(new OutageDetailItem { Key = Resources.OutageDetailEstimatedRepairText, Value = (outage.ETOR.Trim().Length == 0) ? Resources.OutageDetailDefaultETOR : outage.ETOR });
+            // A missing ETOR (no etor element) and whitespace-only values like "  " fall back to
+            // the default text.
+            this.Items.Add(new OutageDetailItem { Key = Resources.OutageDetailEstimatedRepairText, Value = string.IsNullOrWhiteSpace(outage.ETOR) ? Resources.OutageDetailDefaultETOR : outage.ETOR });
         }
     }
 }

@@ -54,7 +54,8 @@ namespace MELRATOR.ViewModels
                     Radius = radius;
                 }
 
-                Location userLocation = null;
+                // Distances are measured from the default point unless geocoding finds a placemark.
+                Location userLocation = Constants.DEFAULT_LOCATION;
                 bool hasUserLocation = false;
 
                 
@@ -91,11 +92,12 @@ namespace MELRATOR.ViewModels
                 // Offices are added as payment locations with a distance from userLocation.
                 foreach (OfficeDetail officeDetail in offices)
                 {
-                    var officeLocation = new Location((double)officeDetail.Latitude, (double)officeDetail.Longitude);
+                    // An office without coordinates gets no distance, so it is listed last.
+                    var officeLocation = officeDetail.HasValidLocation() ? new Location(officeDetail.Latitude.Value, officeDetail.Longitude.Value) : null;
                     newLocations.Add(new PlaceDetail
                     {
                         Address = officeDetail.Address,
-                        Distance = Location.CalculateDistance(userLocation, officeLocation, DistanceUnits.Miles).ToString(),
+                        Distance = officeLocation == null ? null : Location.CalculateDistance(userLocation, officeLocation, DistanceUnits.Miles).ToString(),
                         Latitude = officeDetail.Latitude,
                         Longitude = officeDetail.Longitude,
                         Name = officeDetail.Name

@@ -25,7 +25,7 @@ namespace MELRATOR.Views
         private Acr.UserDialogs.IProgressDialog loadingDialog;
         private string loginUsername;
         private string loginPassword;
-        private string currentUrl;
+        private string currentUrl = string.Empty;
         private bool canPromptFaceId = true;
 
         public MyAccountPage() : this(new MyAccountViewModel()) { }
@@ -217,8 +217,8 @@ namespace MELRATOR.Views
 
         // Need to handle going back to the first page in inetSrv correctly
         private void OnBackButtonClicked(object sender, EventArgs e) {
-            // currentUrl is set only in OnWebViewNavigated, so pressing back before the first
-            // navigation finishes would dereference null.
+            // currentUrl is set only in OnWebViewNavigated; before the first navigation finishes
+            // it is empty, and back goes to the web view's history.
             if (currentUrl.StartsWith("https://secure3.billerweb.com/mlg/inetSrv") ||
                     currentUrl.StartsWith("https://bspuat.metavante.com/mlg/inetSrv")) {
                 // On the first page of these biller flows, going back in history would not return

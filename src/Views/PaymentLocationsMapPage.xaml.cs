@@ -213,7 +213,12 @@ namespace MELRATOR.Views
                 // MAP_PADDING_DEGREES added so edge pins stay in view. For example, latitudes
                 // 55.60 and 55.70 give centre 55.65 and a span of 0.10 + 0.05 = 0.15 degrees.
                 var ms = new MapSpan(new Position((p1.Latitude + p2.Latitude)/2, (p1.Longitude + p2.Longitude)/2), (p2.Latitude - p1.Latitude) + MAP_PADDING_DEGREES, (p2.Longitude -p1.Longitude) + MAP_PADDING_DEGREES);
-                mapView.MoveToRegion(ms);
+                // With no pin and no user location the bounds are still the double extremes, so
+                // the map stays on the default area that Init moved it to.
+                if (latMax <= latMin)
+                {
+                    mapView.MoveToRegion(ms);
+                }
 
                 UserDialogs.Instance.HideLoading();
                 // Only one alert is shown. A load failure takes priority over the default-location

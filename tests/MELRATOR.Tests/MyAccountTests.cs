@@ -51,6 +51,11 @@ namespace MELRATOR.Tests
 
             DeviceState.NetworkAccess = NetworkAccess.None;
             Assert.False(await new MyAccountViewModel(new WebApi()).Load());
+
+            // No page has loaded, and the back button still answers.
+            var phone = StartApp();
+            Type(phone, "cancel", "tab 2", "ok", "tap 1");
+            Assert.DoesNotContain(Log, line => line.StartsWith("app error"));
         }
     }
 }

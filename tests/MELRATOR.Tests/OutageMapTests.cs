@@ -54,6 +54,8 @@ namespace MELRATOR.Tests
                 {
                     new Outage { OutageNum = "7", Impact = "One Block", Status = "Crew on site", Timestamp = "12/13/2026 06:12 AM", ETOR = "12/13/2026 11:30 AM" },
                     new Outage { OutageNum = "8", Impact = "Single Customer", Status = "Assessing", Timestamp = "12/13/2026 07:19 AM", ETOR = "  " },
+                    // As the XML gives it when the etor element is missing.
+                    new Outage { OutageNum = "9", Impact = "Single Customer", Status = "Assessing", Timestamp = "12/13/2026 07:40 AM" },
                 },
             };
 
@@ -62,12 +64,12 @@ namespace MELRATOR.Tests
             var details = new OutageMapSectionDetailViewModel(section);
 
             Assert.Equal(12, details.CustomersAffectedCount);
-            Assert.Equal(2, details.TotalOutages);
+            Assert.Equal(3, details.TotalOutages);
             Assert.Equal(Resources.OutageNumberHeaderText + " 7", details.SectionItems[0].Name);
             Assert.Equal(new[] { Resources.OutageDetailImpactText, Resources.OutageDetailStatusText, Resources.OutageDetailReportedText, Resources.OutageDetailEstimatedRepairText },
                 details.SectionItems[0].Select(row => row.Key));
             Assert.Equal(new[] { "One Block", "Crew on site", "12/13/2026 06:12 AM", "12/13/2026 11:30 AM" }, details.SectionItems[0].Select(row => row.Value));
-            Assert.Equal(Resources.OutageDetailDefaultETOR, details.SectionItems[1].Last().Value);
+            Assert.All(details.SectionItems.Skip(1), group => Assert.Equal(Resources.OutageDetailDefaultETOR, group.Last().Value));
         }
     }
 }

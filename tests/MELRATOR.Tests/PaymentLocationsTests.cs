@@ -1,5 +1,8 @@
+using System;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
+using MELRATOR.Services;
 using MELRATOR.ViewModels;
 using MELRATOR.Views;
 using Xamarin.Essentials;
@@ -59,6 +62,17 @@ namespace MELRATOR.Tests
             var names = viewModel.PaymentLocations.Select(place => place.NameFeeWorkAround).ToList();
             Assert.Equal(names.OrderBy(name => name), names);
             Assert.NotEmpty(names);
+        }
+
+        [Fact]
+        public async Task AnOfficeWithoutCoordinatesIsListedWithoutADistance()
+        {
+            // The app's sample data, whose second office has no coordinates.
+            var api = (IWebApi)Activator.CreateInstance(typeof(WebApi).Assembly.GetType("MELRATOR.Services.MockWebApi"));
+            var viewModel = new PaymentLocationsViewModel(api);
+
+            Assert.True(await viewModel.Load());
+            Assert.Null(viewModel.PaymentLocations.Single(place => place.Name == "North Community Office").Distance);
         }
     }
 }

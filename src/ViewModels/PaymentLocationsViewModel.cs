@@ -92,7 +92,7 @@ namespace MELRATOR.ViewModels
                 // Offices are added as payment locations with a distance from userLocation.
                 foreach (OfficeDetail officeDetail in offices)
                 {
-                    // An office without coordinates gets no distance, so it is listed last.
+                    // An office without coordinates gets no distance, like a place without them.
                     var officeLocation = officeDetail.HasValidLocation() ? new Location(officeDetail.Latitude.Value, officeDetail.Longitude.Value) : null;
                     newLocations.Add(new PlaceDetail
                     {

@@ -140,12 +140,11 @@ namespace MELRATOR.Views
                 
                 // These start at the user's position when known, so the region covers the user as
                 // well as the pins. Without a user location they start at the double extremes and
-                // the first valid pin replaces them. Despite the names, latMax/lonMax end up
-                // holding the smallest values and latMin/lonMin the largest.
-                var latMax = viewModel.UserLocation?.Latitude ?? double.MaxValue;
-                var lonMax = viewModel.UserLocation?.Longitude ?? double.MaxValue;
-                var latMin = viewModel.UserLocation?.Latitude ?? double.MinValue;
-                var lonMin = viewModel.UserLocation?.Longitude ?? double.MinValue;
+                // the first valid pin replaces them.
+                var latMin = viewModel.UserLocation?.Latitude ?? double.MaxValue;
+                var lonMin = viewModel.UserLocation?.Longitude ?? double.MaxValue;
+                var latMax = viewModel.UserLocation?.Latitude ?? double.MinValue;
+                var lonMax = viewModel.UserLocation?.Longitude ?? double.MinValue;
 
                 // The page reloads on every appearance, so the previous load's pins go first.
                 mapView.Pins.Clear();
@@ -185,37 +184,37 @@ namespace MELRATOR.Views
 
                         // Bounds are only widened by pins that pass HasValidLocation, so locations
                         // without coordinates never affect the region.
-                        if (lat < latMax)
-                        {
-                            latMax = lat;
-                        }
-
-                        if (lat > latMin)
+                        if (lat < latMin)
                         {
                             latMin = lat;
                         }
 
-                        if (lon < lonMax)
+                        if (lat > latMax)
                         {
-                            lonMax = lon;
+                            latMax = lat;
                         }
 
-                        if (lon > lonMin)
+                        if (lon < lonMin)
                         {
                             lonMin = lon;
+                        }
+
+                        if (lon > lonMax)
+                        {
+                            lonMax = lon;
                         }
                     }
                 }
 
-                var p1 = new Position(latMax, lonMax);
-                var p2 = new Position(latMin, lonMin);
+                var p1 = new Position(latMin, lonMin);
+                var p2 = new Position(latMax, lonMax);
                 // The region is centred between the two corners, and each span gets
                 // MAP_PADDING_DEGREES added so edge pins stay in view. For example, latitudes
                 // 55.60 and 55.70 give centre 55.65 and a span of 0.10 + 0.05 = 0.15 degrees.
                 var ms = new MapSpan(new Position((p1.Latitude + p2.Latitude)/2, (p1.Longitude + p2.Longitude)/2), (p2.Latitude - p1.Latitude) + MAP_PADDING_DEGREES, (p2.Longitude -p1.Longitude) + MAP_PADDING_DEGREES);
                 // With no pin and no user location the bounds are still the double extremes, so
                 // the map stays on the default area that Init moved it to.
-                if (latMax <= latMin)
+                if (latMin <= latMax)
                 {
                     mapView.MoveToRegion(ms);
                 }

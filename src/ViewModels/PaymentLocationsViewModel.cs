@@ -81,7 +81,7 @@ namespace MELRATOR.ViewModels
                 {
                     zipCode = Constants.DEFAULT_ZIP_CODE;
                     Radius = 50;
-                    userLocation = new Location(35.1175, -89.971107);
+                    userLocation = Constants.DEFAULT_LOCATION;
                     UsingDefaultLocation = true;
                 }
 

@@ -56,7 +56,7 @@ namespace MELRATOR.Views
             base.OnAppearing();
             if (!viewModel.IsLoaded) {
                 // On iOS, the page loads even when CanLoad is false.
-                if (CanLoad || Device.RuntimePlatform == "iOS") {
+                if (CanLoad || Device.RuntimePlatform == Device.iOS) {
                     Acr.UserDialogs.UserDialogs.Instance.ShowLoading(Resources.LoadingMessage);
                     bool isConnected = await viewModel.Load();
                     Acr.UserDialogs.UserDialogs.Instance.HideLoading();
@@ -179,7 +179,7 @@ namespace MELRATOR.Views
             // If biometrics are unavailable, the method returns false without prompting.
             if (await CrossFingerprint.Current.IsAvailableAsync(true)) {
                 string message;
-                if (Device.RuntimePlatform == "Android") {
+                if (Device.RuntimePlatform == Device.Android) {
                     message = (initialSave ? Resources.EnableBiometricsInitialMessageAndroid : Resources.EnableBiometricsMessageAndroid);
                 } else {
                     message = (initialSave ? Resources.EnableBiometricsInitialMessageiOS : Resources.EnableBiometricsMessageiOS);

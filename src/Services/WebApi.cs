@@ -103,11 +103,10 @@ namespace MELRATOR.Services
         {
             if (outagesRefreshTimer == null)
             {
-                MobileConstants timer = await GetMobileConstant(
+                outagesRefreshTimer = await GetMobileConstant(
                     "OUTAGE_TIMER",
                      5.ToString()
                 );
-                outagesRefreshTimer = timer;
             }
             return outagesRefreshTimer;
         }
@@ -116,11 +115,10 @@ namespace MELRATOR.Services
         {
             if (paymentLocationsRadius == null)
             {
-                MobileConstants radius = await GetMobileConstant(
+                paymentLocationsRadius = await GetMobileConstant(
                     "GET_PAYMENT_LOCATIONS_DEFAULT_RADIUS",
                     50.ToString()
                 );
-                paymentLocationsRadius = radius;
             }
             return paymentLocationsRadius;
         }

@@ -64,8 +64,7 @@ namespace MELRATOR.Views
                         await DisplayAlert(Resources.ErrorAlertTitle, Resources.NoNetworkAvailableErrorMessage, Resources.Ok);
                     }
                     else if (!viewModel.IsBusy) {
-                        string url = "https://myaccount.utility.example/";
-                        viewModel.Url = url;
+                        viewModel.Url = "https://myaccount.utility.example/";
                         DisplayAlertsIfNeeded();
                     }
                 }
